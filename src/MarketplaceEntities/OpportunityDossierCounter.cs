@@ -9,11 +9,10 @@ namespace AlneDex.Entities.Marketplace
 
         public static class Repository
         {
-            private static readonly CounterTable<OpportunityDossierCounter> Table = new CounterTable<OpportunityDossierCounter>("opportunity_dossier_counter", "opportunity_dossier_counters_id");
+            public static List<OpportunityDossierCounter> ByOpportunityDossierCounters(long opportunityDossierId) =>
+                ByOwner<OpportunityDossierCounter>("opportunity_dossier_counter", "opportunity_dossier_counters_id", opportunityDossierId);
 
-            public static List<OpportunityDossierCounter> ByOpportunityDossierCounters(long opportunityDossierId) => Table.ByOwner(opportunityDossierId);
-
-            public static void Save(List<OpportunityDossierCounter> counters) => Table.Save(counters);
+            public static void Save(List<OpportunityDossierCounter> counters) => Insert("opportunity_dossier_counter", counters);
         }
     }
 }

@@ -9,11 +9,10 @@ namespace AlneDex.Entities.Marketplace
 
         public static class Repository
         {
-            private static readonly CounterTable<RequestCounter> Table = new CounterTable<RequestCounter>("request_counter", "procedure_request_counters_id");
+            public static List<RequestCounter> ByProcedureRequestCounters(long procedureRequestId) =>
+                ByOwner<RequestCounter>("request_counter", "procedure_request_counters_id", procedureRequestId);
 
-            public static List<RequestCounter> ByProcedureRequestCounters(long procedureRequestId) => Table.ByOwner(procedureRequestId);
-
-            public static void Save(List<RequestCounter> counters) => Table.Save(counters);
+            public static void Save(List<RequestCounter> counters) => Insert("request_counter", counters);
         }
     }
 }
