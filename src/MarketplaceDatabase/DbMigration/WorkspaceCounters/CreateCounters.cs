@@ -57,29 +57,29 @@ namespace AlneDex.Database.Marketplace.Migration.WorkspaceCounters.Creator
 
                     Console.WriteLine($"Start GetOpportunityDossierNotSystemWithInterest{startIndex} ->{endIndex}");
 
-                    var getOpportunityDossierNotSystemWithInterestTask = OpportunityDossier.Repository.GetOpportunityDossierNotSystemWithInterest(startIndex, endIndex);
+                    var opportunityDossiers = OpportunityDossier.Repository.GetOpportunityDossierNotSystemWithInterest(startIndex, endIndex);
 
-                    moreEntities = getOpportunityDossierNotSystemWithInterestTask.HasMoreEntities;
+                    moreEntities = opportunityDossiers.HasMoreEntities;
 
                     int affectedRows = 0;
-                    Console.WriteLine($"Ended GetOpportunityDossierNotSystemWithInterest Results:{getOpportunityDossierNotSystemWithInterestTask.Count}");
+                    Console.WriteLine($"Ended GetOpportunityDossierNotSystemWithInterest Results:{opportunityDossiers.Count}");
 
                     using (BusinessTransaction bt = new BusinessTransaction(typeof(RequestCounter).FullName, applicationInfo, sessionInfo, new ProcessInfo(), generateTransactionId: false))
                     {
-                        foreach (var dossier in getOpportunityDossierNotSystemWithInterestTask)
+                        foreach (var dossier in opportunityDossiers)
                         {
                             var repliesCount = 0;
                             var submittedRepliesCount = 0;
                             var repliesInStateCount = 0;
-                            var getProcedureReplyStatesByOpportunityUniqueIdentifierTask = ProcedureReply.Repository.GetProcedureReplyStatesByOpportunityUniqueIdentifier(dossier.UniqueIdentifier);
+                            var procedureReplies = ProcedureReply.Repository.GetProcedureReplyStatesByOpportunityUniqueIdentifier(dossier.UniqueIdentifier);
 
-                            if (getProcedureReplyStatesByOpportunityUniqueIdentifierTask != null && getProcedureReplyStatesByOpportunityUniqueIdentifierTask.Count > 0)
+                            if (procedureReplies != null && procedureReplies.Count > 0)
                             {
-                                repliesCount = getProcedureReplyStatesByOpportunityUniqueIdentifierTask.Count();
-                                submittedRepliesCount = getProcedureReplyStatesByOpportunityUniqueIdentifierTask
+                                repliesCount = procedureReplies.Count();
+                                submittedRepliesCount = procedureReplies
                                                                                                 .Where(r => r.BaseState == ReplyStateEnum.Submitted)
                                                                                                 .Count();
-                                repliesInStateCount = getProcedureReplyStatesByOpportunityUniqueIdentifierTask
+                                repliesInStateCount = procedureReplies
                                                                                                 .Where(r => (r.BaseState == ReplyStateEnum.NoReplies ||
                                                                                                             r.BaseState == ReplyStateEnum.NoSubmittedReplies ||
                                                                                                             r.BaseState == ReplyStateEnum.NoSubmittedRepliesWithQuestions))
@@ -140,13 +140,13 @@ namespace AlneDex.Database.Marketplace.Migration.WorkspaceCounters.Creator
                         startIndex = endIndex;
                         endIndex = startIndex + pageSize;
 
-                        var getProcedureRequestRepliesCountTask = ProcedureRequest.Repository.GetProcedureRequestRepliesCount(startIndex, endIndex);
+                        var procedureRequests = ProcedureRequest.Repository.GetProcedureRequestRepliesCount(startIndex, endIndex);
 
-                        moreEntities = getProcedureRequestRepliesCountTask.HasMoreEntities;
+                        moreEntities = procedureRequests.HasMoreEntities;
 
                         int affectedRows = 0;
 
-                        foreach (var procedureRequest in getProcedureRequestRepliesCountTask)
+                        foreach (var procedureRequest in procedureRequests)
                         {
                             var counters = RequestCounter.Repository.ByProcedureRequestCounters(procedureRequest.Id);
 
